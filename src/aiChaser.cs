@@ -276,6 +276,7 @@ public class aiChaser : MonoBehaviour
 		isDie = true;
 		isAttack = false;
 		alreadyAttack = false;
+		GameController.Instance.levelStats.chasers++;
 		if (animator)
 		{
 			animator.SetFloat("Speed", 0);

@@ -124,7 +124,7 @@ namespace Game.Balance
         }
 
         /// <summary>
-        /// Reads values[level], one entry above GetSkillValue for the same level; e.g. values
+        /// Reads costs[level], the price of the level after `level`; e.g. costs
         /// {10,20,30}, level 1 → 20; level ≥ Count → 0.
         /// </summary>
         public int GetSkillCost(string skillName, int level)
@@ -132,7 +132,7 @@ namespace Game.Balance
             foreach (SkillBalance sb in skills)
             {
                 if (sb.name != skillName) continue;
-                return  level < sb.values.Count ? sb.values[level+0] : 0;
+                return  level < sb.costs.Count ? sb.costs[level] : 0;
             }
 
             return 0;

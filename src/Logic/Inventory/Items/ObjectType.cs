@@ -1,0 +1,10 @@
+namespace Logic.Inventory.Items
+{
+    public enum ObjectType
+    {
+        Building,
+        Car,
+        Object,
+        SolidObject
+    }
+}

@@ -1,0 +1,25 @@
+// Stands in for the engine's PlayerPrefs: kept in memory for the process. Typed like the engine:
+// each key holds an int or a float, and reading it as another type gives the default.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static void SetInt(string key, int value) { values[key] = value; }
+        public static void SetFloat(string key, float value) { values[key] = value; }
+
+        public static int GetInt(string key, int defaultValue = 0) =>
+            values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) =>
+            values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+
+        public static bool HasKey(string key) => values.ContainsKey(key);
+        public static void DeleteAll() { values.Clear(); }
+
+        // Host: EngineHost.Reset empties the store.
+        internal static void Reset() { values.Clear(); }
+    }
+}
