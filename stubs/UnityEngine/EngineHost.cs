@@ -46,6 +46,7 @@ namespace UnityEngine
             Input.Reset();
             Screen.Reset();
             Application.Reset();
+            AndroidJavaObject.Reset();
         }
 
         /// <summary>A scene builder per build index (and its name); the builder creates the scene's objects in code.</summary>

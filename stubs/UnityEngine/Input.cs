@@ -27,7 +27,6 @@ namespace UnityEngine
 
         public static int touchCount => current.Count;
         public static Touch[] touches => current.ToArray();
-        public static Touch GetTouch(int index) => current[index];
 
         // Host: button 0 this frame; down and up last one frame, the button counts as held from down until up.
         internal static void SetMouse(Vector3 position, bool down, bool held, bool up)

@@ -277,7 +277,6 @@ namespace UnityEngine
         // Min edges inside, max edges outside, as in the engine.
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 
-        public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
     }
 
     // The engine's generator: xorshift128, seeded by InitState (else from the clock at start).
