@@ -58,7 +58,7 @@ public class SpawnBot : MonoBehaviour {
 							BotController.Instance.DeleteBot(botLogic.type, botLogic);	
 						}
 						
-						Destroy(bot);
+						Destroy(bot.gameObject);
 					}
 				}
 			}

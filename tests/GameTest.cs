@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityStandardAssets.CrossPlatformInput;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -16,6 +17,9 @@ public abstract class GameTest : IDisposable
     {
         EngineHost.Reset();
         Scenes.Register();
+        // The joystick's virtual axes are not engine state: each test starts with them at rest.
+        CrossPlatformInputManager.SetAxis("Horizontal", 0f);
+        CrossPlatformInputManager.SetAxis("Vertical", 0f);
     }
 
     protected void Setting(string key, string value)
