@@ -369,9 +369,10 @@ public static class Scenes
         chickAi.model = chickModel.transform;
         chickAi.stageTime = new float[2];
         chickAi.attackDamage = new float[3];
-        Skins(chickModel, "Yellow", "Brown", "White");
+        // The skin colours the body; the pattern is a layer of its own, so the skin doesn't cover it.
+        Skins(chickModel, "Yellow", "Brown", "White").RootForFind = chickModel.GetComponentInChildren<SkinnedMeshRenderer>(true).transform;
         var snake = chickModel.Add<SnakesChangeSkin>();
-        snake.smr = chickModel.GetComponentInChildren<SkinnedMeshRenderer>();
+        snake.smr = Make("Pattern", chickModel.transform).Add<SkinnedMeshRenderer>();
         snake.materials = new[] { Mat("Spots"), Mat("Stripes") };
 
         var egg = Prefab("Egg");
