@@ -6,12 +6,12 @@ using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
 
 /// <summary>
-/// The user's input, one line each: taps and plugin callbacks (send), the joystick (axis), touches,
+/// The user's input, one line each: button taps (tap), messages and plugin callbacks (send), the joystick (axis), touches,
 /// the mouse, the device (platform), time passing (wait) and what the screen's texts say (show).
 /// </summary>
 public static class Commands
 {
-    const string Usage = "lines: send OBJECT METHOD [ARG] | axis NAME VALUE | touch ID X Y began|moved|ended"
+    const string Usage = "lines: tap BUTTON | send OBJECT METHOD [ARG] | axis NAME VALUE | touch ID X Y began|moved|ended"
         + " | mouse X Y down|held|up | platform NAME | wait SECONDS | show";
 
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
@@ -32,6 +32,9 @@ public static class Commands
             }
             switch (w[0] + " " + w.Length)
             {
+                case "tap 2":
+                    Tap(w[1]);
+                    return;
                 case "axis 3":
                     CrossPlatformInputManager.SetAxis(w[1], F(w[2]));
                     return;
@@ -61,6 +64,18 @@ public static class Commands
         {
         }
         Console.WriteLine(Usage);
+    }
+
+    /// <summary>A click as the event system gives it: onClick runs only on an active, interactable button.</summary>
+    static void Tap(string buttonName)
+    {
+        foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+            if (button.name == buttonName && button.isActiveAndEnabled && button.interactable)
+            {
+                button.onClick.Invoke();
+                return;
+            }
+        Console.WriteLine(buttonName + " can't be tapped");
     }
 
     /// <summary>SendMessage to the named active object, the argument turned into the method's parameter type.</summary>

@@ -26,8 +26,8 @@ public static class Scenes
 
     public static void Register()
     {
-        EngineHost.RegisterScene(0, "Loading", Menu);
-        EngineHost.RegisterScene(1, "Menu", Menu);
+        EngineHost.RegisterScene(0, "Loading", () => Menu(true));
+        EngineHost.RegisterScene(1, "Menu", () => Menu(false));
         EngineHost.RegisterScene(2, "Game", Game);
     }
 
@@ -122,10 +122,12 @@ public static class Scenes
 
     // ---- menu (0 and 1) ----
 
-    static void Menu()
+    /// <summary>The menu; the loading scene (0) also makes the objects the game makes once.</summary>
+    static void Menu(bool loadingScene)
     {
         Make("Analytics").Add<Analytics>();
-        Make("AnalyticsManager").Add<AnalyticsManager>();
+        if (loadingScene)
+            Make("AnalyticsManager").Add<AnalyticsManager>();
         var loc = Make("LocalizationManager").Add<LocalizationManager>();
         var english = new LocalizationManager.Language { name = "English" };
         string[] texts = { "BUY", "Buy", "SELECT", "Select", "MELEE", "Melee", "HEALTH", "Health", "SPEED", "Speed", "DAMAGE", "Damage", "COINS", "%MONEY% coins" };
@@ -260,8 +262,11 @@ public static class Scenes
 
         var swipe = Make("LevelSwipe", main, 540, 960).Add<SwipePanelLevel>();
         swipe.speed = 5;
-        Make("EasyAmazonAdsManager").Add<EasyAmazonAdsManager>();
-        Make("Tamoco").Add<StartTamoco>();
+        if (loadingScene)
+        {
+            Make("EasyAmazonAdsManager").Add<EasyAmazonAdsManager>();
+            Make("Tamoco").Add<StartTamoco>();
+        }
         Btn("RewardButton", main).gameObject.Add<CheckerForButton>().reward = "reward1";
     }
 
@@ -539,6 +544,7 @@ public static class Scenes
         var root = Make(name, parent, at.x, at.y, at.z).transform;
         var gen = Make("Generator", root).Add<GenerationBlock>();
         Box(gen.gameObject, 130, 10, 130, true);
+        gen.gameObject.layer = 2; // Ignore Raycast: cars' rays pass the block's border
         gen.carPasive = new[] { carPrefab, carPrefab, copCarPrefab };
         gen.carBot = new[] { attackCar };
         gen.carSpawnPos = new Transform[4];

@@ -147,6 +147,16 @@ public class shopManager : MonoBehaviour {
         }
     }
 
+    private void OnEnable()
+    {
+        EventBus.AddEventListener(GameEvents.NO_MONEY, ShowNoMoney);
+    }
+
+    private void OnDisable()
+    {
+        EventBus.RemoveEventListener(GameEvents.NO_MONEY, ShowNoMoney);
+    }
+
     public void ShowNoMoney()
     {
         if (noMoneyPanel)

@@ -78,7 +78,7 @@ public class AnalyticsTests : GameTest
         for (int i = 0; i < 5; i++)
             PlayerPrefs.SetInt("ItemLevel" + i, 2);
         PlayerPrefs.SetInt("money", 100);
-        Load(1);
+        Load(0);
         Object.FindObjectOfType<shopManager>().BuyItem(0);
 
         var e = Reported("buy_upgrade");

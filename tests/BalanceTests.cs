@@ -95,7 +95,7 @@ public class BalanceTests : GameTest
     }
 
     [Fact]
-    public void ItemsAndCharactersSpendTheRunMoneyAndAShortBalanceRaisesNoMoney()
+    public void ItemsAndCharactersSpendTheRunMoneyAndAShortBalanceShowsNoMoney()
     {
         Load(1);
         GameController.Instance.Money = 300;
@@ -111,10 +111,13 @@ public class BalanceTests : GameTest
         Assert.Equal(200, GameController.Instance.Money);
         Assert.False(Active("ItemBuy1"));
         Assert.Equal(1, PlayerPrefs.GetInt("hasItem_SLINGSHOT"));
+        Assert.False(Active("NoMoneyPanel"));
 
         Assert.Equal(1, NoMoneyDuring(() => pager.items[2].BuyItem()));
         Assert.Equal(200, GameController.Instance.Money);
         Assert.True(Active("ItemBuy2"));
+        Assert.True(Active("NoMoneyPanel"));
+        shopManager.Instance.CloseNoMoney();
 
         var chars = UnityEngine.Object.FindObjectOfType<CharacterShopPanel>();
         chars.NextPage();
@@ -122,10 +125,15 @@ public class BalanceTests : GameTest
         Assert.Equal(0, NoMoneyDuring(() => chars.characterSlots[1].BuyCharacter()));
         Assert.Equal(0, GameController.Instance.Money);
         Assert.True(chars.characterSlots[1].isBought);
+        Assert.False(Active("NoMoneyPanel"));
+        Assert.Equal(1, NoMoneyDuring(() => chars.skillSlots[0].Upgrade()));
+        Assert.True(Active("NoMoneyPanel"));
+        shopManager.Instance.CloseNoMoney();
 
         chars.NextPage();
         Assert.Equal(1, NoMoneyDuring(() => chars.characterSlots[2].BuyCharacter()));
         Assert.False(chars.characterSlots[2].isBought);
+        Assert.True(Active("NoMoneyPanel"));
         Assert.Equal(0, GameController.Instance.Money);
     }
 

@@ -178,6 +178,30 @@ public class LooksAdsTests : GameTest
         Assert.Empty(AndroidJavaObject.Calls);
     }
 
+    [Fact]
+    public void AmazonBridgeAndOneImpressionReportOutliveReturnsToTheMenu()
+    {
+        AdvertisingPack.Advertising.Interstitial.OnImpression = null; // as at app start
+        var log = Log();
+        Amazon();
+        void Go(int scene)
+        {
+            GameController.Instance._LoadScene(scene);
+            EngineHost.Step(2.5f);
+        }
+        for (int i = 0; i < 2; i++)
+        {
+            Go(2);
+            Go(1);
+        }
+        Assert.Same(EasyAmazonAdsManager.Instance, Assert.Single(Object.FindObjectsOfType<EasyAmazonAdsManager>()));
+        Assert.Equal(0, Calls("cleanup"));
+
+        Go(2);
+        GameController.Instance._Pause(0);
+        Assert.Single(log, l => l.Contains("analytics: impression"));
+    }
+
     // ---- Tamoco (job 24) ----
 
     /// <summary>Tamoco not yet started and no listener left by objects of earlier tests.</summary>
