@@ -6,8 +6,9 @@ using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
 
 /// <summary>
-/// The user's input, one line each: button taps (tap), messages and plugin callbacks (send), the joystick (axis), touches,
-/// the mouse, the device (platform), time passing (wait) and what the screen's texts say (show).
+/// The user's input, one line each: button taps (tap), messages and plugin callbacks (send), the
+/// joystick (axis), touches, the mouse, the device (platform), time passing (wait) and what the
+/// screen's texts say (show).
 /// </summary>
 public static class Commands
 {

@@ -126,8 +126,6 @@ public static class Scenes
     static void Menu(bool loadingScene)
     {
         Make("Analytics").Add<Analytics>();
-        if (loadingScene)
-            Make("AnalyticsManager").Add<AnalyticsManager>();
         var loc = Make("LocalizationManager").Add<LocalizationManager>();
         var english = new LocalizationManager.Language { name = "English" };
         string[] texts = { "BUY", "Buy", "SELECT", "Select", "MELEE", "Melee", "HEALTH", "Health", "SPEED", "Speed", "DAMAGE", "Damage", "COINS", "%MONEY% coins" };
@@ -264,6 +262,7 @@ public static class Scenes
         swipe.speed = 5;
         if (loadingScene)
         {
+            Make("AnalyticsManager").Add<AnalyticsManager>();
             Make("EasyAmazonAdsManager").Add<EasyAmazonAdsManager>();
             Make("Tamoco").Add<StartTamoco>();
         }
