@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 
@@ -29,13 +30,15 @@ public class CarMove : MonoBehaviour
 
 		// Выбираем ближайшую случайную точку маршрута
 		Wp = GameObject.FindGameObjectsWithTag("WP");
-		// Keeps re-rolling until a waypoint lies within 10 units; with no such waypoint this loop
-		// never ends.
-		WpCur = Wp[Random.Range(0, Wp.Length)].gameObject;
-		while ((WpCur.transform.position - transform.position).sqrMagnitude > 100f)
+		// With no waypoint the car has nowhere to drive, so it goes as it does without an agent.
+		if (Wp.Length == 0)
 		{
-			WpCur = Wp[Random.Range(0, Wp.Length)].gameObject;
+			Destroy(gameObject);
+			return;
 		}
+		// A random waypoint within 10 units; with none that close, the nearest one.
+		GameObject[] near = Wp.Where(w => (w.transform.position - transform.position).sqrMagnitude <= 100f).ToArray();
+		WpCur = near.Length > 0 ? near.RandomItem() : Wp.OrderBy(w => (w.transform.position - transform.position).sqrMagnitude).First();
 	}
 
 	void Update()
@@ -52,15 +55,13 @@ public class CarMove : MonoBehaviour
 				PrevWp = WpCur;
 
 				// Следующая точка - другая, на одной линии с предыдущей по X или Z
-				do
-				{
-					WpCur = Wp[Random.Range(0, Wp.Length)].gameObject;
-				}
 				// The next waypoint must share X or Z with the previous one exactly, so the car
-				// drives in straight lines; with no such waypoint the loop never ends.
-				while (PrevWp == WpCur
-					|| (PrevWp.transform.position.x != WpCur.transform.position.x
-						&& PrevWp.transform.position.z != WpCur.transform.position.z));
+				// drives in straight lines; with no such waypoint the car keeps its current one.
+				GameObject[] next = Wp.Where(w => w != PrevWp
+					&& (PrevWp.transform.position.x == w.transform.position.x
+						|| PrevWp.transform.position.z == w.transform.position.z)).ToArray();
+				if (next.Length > 0)
+					WpCur = next.RandomItem();
 
 				agent.SetDestination(WpCur.transform.position);
 			}

@@ -52,10 +52,10 @@ public class Control : MonoBehaviour {
     
     private List<int> fingers;
     /// <summary>
-    /// Read once when the component is created. Every Y flip below uses this value to turn Unity's
-    /// bottom-left screen origin into the top-left origin ControlRect is tested in.
+    /// Read at each use, so a rotation or resize is followed. Every Y flip below uses this value to
+    /// turn Unity's bottom-left screen origin into the top-left origin ControlRect is tested in.
     /// </summary>
-    private int screenHeight = Screen.height;
+    private int screenHeight => Screen.height;
     #endregion
 
     #region Properties
@@ -83,6 +83,7 @@ public class Control : MonoBehaviour {
     protected virtual void Update () {
 
         UpdateTouches();
+        UpdateMouse();
       
     }
 

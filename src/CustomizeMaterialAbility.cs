@@ -60,10 +60,12 @@ public class CustomizeMaterialAbility : MonoBehaviour
 			if (selectedAnimal < 0 || selectedAnimal >= skinsWithRoot.Length)
 				selectedAnimal = 0;
 
+			// Each renderer takes the skin's material of its own index; renderers beyond the list
+			// take its last one, so a one-material skin covers them all.
 			for (int i = 0; i < renderers.Length; i++)
 			{
 				if (renderers[i])
-					renderers[i].sharedMaterial = skinsWithRoot[selectedAnimal].materials[0];
+					renderers[i].sharedMaterial = skinsWithRoot[selectedAnimal].materials[Mathf.Min(i, skinsWithRoot[selectedAnimal].materials.Length - 1)];
 			}
 		}
 	}

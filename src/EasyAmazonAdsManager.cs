@@ -53,6 +53,9 @@ public class EasyAmazonAdsManager : MonoBehaviour
     /// </summary>
     public static bool _isBannerShowing = false;
     private static int bannerLoadAttempts = 0;
+    // A banner requested and not loaded yet, and whether it was hidden meanwhile
+    private static bool isBannerLoading;
+    private static bool hideBannerWhenLoaded;
 
     // Signals if Amazon has been initialised
     public static bool isReady;
@@ -75,10 +78,11 @@ public class EasyAmazonAdsManager : MonoBehaviour
 
     public void Awake()
     {
-        // Make sure we're the only instance of this class
-        if (Instance != null)
+        // Make sure we're the only instance of this class: a later copy goes, the kept one stays
+        if (Instance != null && Instance != this)
         {
-            UnityEngine.Object.Destroy(Instance);
+            UnityEngine.Object.Destroy(gameObject);
+            return;
         }
         else
         {
@@ -200,6 +204,8 @@ public class EasyAmazonAdsManager : MonoBehaviour
                 _isBannerShowing = false;
                 _isBannerExpanded = false;
                 Instance.StopAllCoroutines();
+                isBannerLoading = true;
+                hideBannerWhenLoaded = false;
 
                 plugin.Call("showBanner", (int)bannerSize, (int)bannerPlacement, isGeolocationEnabled, targetAge, isFixedSize);
             }
@@ -225,6 +231,8 @@ public class EasyAmazonAdsManager : MonoBehaviour
     {
         if (isReady)
         {
+            // A banner still loading is hidden as soon as it loads.
+            hideBannerWhenLoaded = isBannerLoading;
             if (isBannerShowing)
             {
                 if (isLogging) Debug.Log("AmazonAdsManager.ShowBanner");
@@ -326,6 +334,13 @@ public class EasyAmazonAdsManager : MonoBehaviour
     // Called by android when a banner has loaded and is about ready to show
     public void OnBannerLoaded(string data)
     {
+        isBannerLoading = false;
+        if (hideBannerWhenLoaded)
+        {
+            hideBannerWhenLoaded = false;
+            plugin.Call("hideBanner");
+            return;
+        }
         // Stops the previous timer so only one OnRefreshBanner runs per loaded banner. A new one
         // starts at the end.
         Instance.StopAllCoroutines();
@@ -537,7 +552,8 @@ public class EasyAmazonAdsManager : MonoBehaviour
     // Cleanup
     void OnDestroy()
     {
-        // Stops every timer on Instance, then releases the Java side.
+        // Only the kept instance stops every timer on Instance, then releases the Java side.
+        if (Instance != this) return;
         Instance.StopAllCoroutines();
         if (plugin != null) plugin.Call("cleanup");
     }

@@ -127,6 +127,8 @@ public class GameController : MonoBehaviour
         {
             AdsLoader.RemoveOnLoadListener(OnAdsLoaded);
         }
+        NetworkController.OnAddMoney -= AddMoney;
+        NetworkController.OnClearPrefs -= ClearPrefsAndLoadMenu;
     }
 
     private void Start()
@@ -175,7 +177,7 @@ public class GameController : MonoBehaviour
         {
             AdsController.Instance.Show("pause");
         }
-        AnalyticsPack.Analytics.Instance.currentMenu = AnalyticsPack.Menu.PauseWindow;
+        AnalyticsPack.Analytics.Instance.currentMenu = scale == 0 ? AnalyticsPack.Menu.PauseWindow : AnalyticsPack.Menu.GameWindow;
     }
     public void RestartScene()
     {

@@ -97,7 +97,7 @@ public class GenerationBlock : MonoBehaviour
             GameObject car = Instantiate(carPasive[Random.Range(0, carPasive.Length)], carSpawnPos[Random.Range(0, carSpawnPos.Length)].position, Quaternion.identity);
             car.transform.eulerAngles = new Vector3(0f, 90 * Random.Range(0, 4), 0f);
         }
-        if (Random.Range(0, 100) < 15)
+        if (Random.Range(0, 100) < 15 && carBot.Length > 0)
         {
             GameObject car = Instantiate(carBot[Random.Range(0, carBot.Length)], carSpawnPos[Random.Range(0, carSpawnPos.Length)].position, Quaternion.identity);
         }

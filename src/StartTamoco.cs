@@ -35,6 +35,11 @@ public class StartTamoco : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        EventBus.RemoveEventListener("StartAgeDependentPlugins", StartPlugin);
+    }
+
     private void StartPlugin()
     {
         if (!isInited)

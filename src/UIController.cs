@@ -80,9 +80,8 @@ public class UIController : UnityEngine.MonoBehaviour {
             float t = 0.4f;
             while (t >= 0f) {
                 yield return 0;
-                // Each rendered frame subtracts fixedDeltaTime, so fade length depends on frame
-                // count.
-                t -= UnityEngine.Time.fixedDeltaTime;
+                // Each frame subtracts its own time, so the fade lasts 0.4 s at any frame rate.
+                t -= UnityEngine.Time.deltaTime;
                 newColor.a = (t / 0.4f + 0.2f) * damageColor.a;
                 damageImage.color = newColor;
             }
@@ -92,7 +91,7 @@ public class UIController : UnityEngine.MonoBehaviour {
             t = 0.2f;
             while (t >= 0f) {
                 yield return 0;
-                t -= UnityEngine.Time.fixedDeltaTime;
+                t -= UnityEngine.Time.deltaTime;
                 newColor.a = t / 0.2f * 0.2f * damageColor.a;
                 damageImage.color = newColor;
             }

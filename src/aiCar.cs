@@ -57,8 +57,7 @@ public class aiCar : MonoBehaviour
 				pos.y = transform.position.y;
 				Quaternion rot = Quaternion.LookRotation(pos - transform.position);
 				transform.rotation = Quaternion.Slerp(transform.rotation, rot, 2 * Time.deltaTime);
-				// The car halts only when both diagonals are blocked. Speed is changed only here
-				// and in the mirrored branch below.
+				// The car halts only when both diagonals are blocked, until the way ahead is clear.
 				if (Physics.Raycast(transform.position, transform.forward - transform.right, out hit, 5)) speed = 0; else speed = 25;
 			}
 			else
@@ -73,6 +72,8 @@ public class aiCar : MonoBehaviour
 		}
 		else
 		{
+			// With the way ahead clear, a car halted by both diagonals drives again.
+			speed = 25;
 			// The target is flattened to the car's height so the car only yaws.
 			Vector3 pos = player.position;
 			pos.y = transform.position.y;

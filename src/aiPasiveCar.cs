@@ -102,11 +102,18 @@ public class aiPasiveCar : MonoBehaviour
 	{
 		if (col.collider.CompareTag("car"))
 		{
-			// Hitting a car within 2 seconds of spawning removes this car instead of damaging it.
+			// Hitting a car within 2 seconds of spawning removes this car instead of damaging it,
+			// and lowers the generator's count as a far car does.
 			if(Time.time > spawnTime + 2)
 			carBuild.Damage(10000);
 			else
-			Destroy(gameObject);
+			{
+				if (generator != null)
+				{
+					generator.spawnedCars--;
+				}
+				Destroy(gameObject);
+			}
 		}
 		else
 		if (inChase && col.collider.CompareTag("building"))

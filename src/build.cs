@@ -105,9 +105,8 @@ public class build : MonoBehaviour
 
 				}
 
-				// The lerp target adds only 0.1 to the yaw and is built with EulerAngles, which
-				// takes radians.
-				transform.rotation = Quaternion.Lerp(startScale, Quaternion.EulerAngles(new Vector3(transform.eulerAngles.x, startScale.eulerAngles.y + .1f, transform.eulerAngles.z)), forceAmount);
+				// The lerp target adds only 0.1 degrees to the yaw.
+				transform.rotation = Quaternion.Lerp(startScale, Quaternion.Euler(new Vector3(transform.eulerAngles.x, startScale.eulerAngles.y + .1f, transform.eulerAngles.z)), forceAmount);
 			}
 			else
 			{

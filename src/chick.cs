@@ -258,9 +258,7 @@ public class Chick : MonoBehaviour
 
 	private void OnTriggerStay(Collider coll)
 	{
-		// Compares a GameObject with an aiChaser component, so this branch depends on how Unity's
-		// equality treats them.
-		if (coll.gameObject == targetAttack && !alreadyAttack)
+		if (targetAttack && coll.gameObject == targetAttack.gameObject && !alreadyAttack)
 		{
 			Damage();
 		}

@@ -349,7 +349,7 @@ public class shopManager : MonoBehaviour {
                 wndShop1.SetActive(false);
                 wndShop2.SetActive(true);
 
-                // Running Awake and Start again reloads owned skins, resets idModel to 0 and
+                // Running Awake and Start again reloads owned skins and the saved idModel and
                 // rebinds the handheld callbacks.
                 Awake();
                 Start();
@@ -400,8 +400,8 @@ public class shopManager : MonoBehaviour {
     //Load Shop
     private void Load()
     {
-        // idModel always starts at 0 on load, even though Save writes "idModel".
-        idModel = 0;
+        // The skin selected last, as Save writes it; 0 before anything is saved.
+        idModel = PlayerPrefs.GetInt("idModel");
         topScore = PlayerPrefs.GetInt("topScore");
         for (int i = 0; i < boughtModels.Length; i++)
         {

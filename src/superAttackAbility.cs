@@ -128,7 +128,7 @@ public class superAttackAbility : MonoBehaviour
 		{
 			yield return 0;
 			
-			timer -= Time.fixedDeltaTime;
+			timer -= Time.deltaTime;
 			
 			if (buttonCD)
 			{

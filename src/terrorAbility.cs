@@ -85,7 +85,7 @@ public class terrorAbility : MonoBehaviour
 		{
 			yield return 0;
 			
-			timer -= Time.fixedDeltaTime;
+			timer -= Time.deltaTime;
 
 			if (buttonCD)
 			{

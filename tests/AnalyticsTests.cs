@@ -126,6 +126,13 @@ public class AnalyticsTests : GameTest
 
         var kills = lines.Where(l => l.StartsWith("analytics: angry_animals_kill ")).Select(l => l.Split(' ')[2]).OrderBy(t => t);
         Assert.Equal(new[] { "type=1", "type=2" }, kills);
+
+        // The button waits the 10 s cool-down after the blow.
+        var button = playerController.Instance.superAttack.superAttackButton;
+        EngineHost.Step(9.6f);
+        Assert.False(button.interactable);
+        EngineHost.Step(0.4f);
+        Assert.True(button.interactable);
     }
 
     [Fact]

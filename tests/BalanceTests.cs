@@ -94,6 +94,50 @@ public class BalanceTests : GameTest
         Assert.False(pager.buttonPrev.activeSelf);
     }
 
+    [Theory]
+    [InlineData(2, 4)]
+    [InlineData(1, 3)]
+    public void ItemPagerReachesTheLastSlotByAnyStepAndKeepsSlotsWithoutAnItemHidden(int step, int itemCount)
+    {
+        EngineHost.Start(1);
+        var pager = UnityEngine.Object.FindObjectOfType<ItemShopPager>();
+        pager.slideSlotCountToSlide = step;
+        BalanceData.Instance.items.RemoveRange(itemCount, 4 - itemCount);
+        EngineHost.Frame(1f / 30f);
+
+        pager.NextPage();
+        Assert.Equal(1, pager.pageIndex);
+        Assert.Equal(itemCount == 4, Active("ItemSlot3"));
+    }
+
+    [Fact]
+    public void CharacterPagesEndAtTheLastCharacterBalance()
+    {
+        EngineHost.Start(1);
+        BalanceData.Instance.characters.RemoveRange(2, 2);
+        EngineHost.Frame(1f / 30f);
+        var shop = UnityEngine.Object.FindObjectOfType<CharacterShopPanel>();
+
+        for (int i = 0; i < 3; i++)
+            shop.NextPage();
+        Assert.Equal(1, shop.pageIndex);
+        Assert.False(shop.buttonNext.activeSelf);
+        Assert.True(Active("CharacterSlot1"));
+    }
+
+    [Fact]
+    public void BoughtSkinIsStillSelectedAfterARestart()
+    {
+        PlayerPrefs.SetInt("money", 300);
+        Load(1);
+        shopManager.Instance._ChangeSelected(1);
+        shopManager.Instance._BuyNewModel();
+
+        Load(1);
+        Assert.Equal(1, shopManager.Instance.idModel);
+        Assert.Equal("Hunter", shopManager.Instance.customizeAbility.renderers[0].sharedMaterial.name);
+    }
+
     [Fact]
     public void ItemsAndCharactersSpendTheRunMoneyAndAShortBalanceShowsNoMoney()
     {

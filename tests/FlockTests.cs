@@ -59,9 +59,9 @@ public class FlockTests : GameTest
         Assert.False(near.wantFight);
         EngineHost.Step(0.2f, 50);
         Assert.True(near.wantFight);
-        EngineHost.Step(4.7f, 50);
+        EngineHost.Step(4.7f); // the cool-down counts seconds at any frame rate
         Assert.False(button.interactable);
-        EngineHost.Step(0.2f, 50);
+        EngineHost.Step(0.3f);
         Assert.True(button.interactable);
     }
 }

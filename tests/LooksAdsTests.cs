@@ -39,6 +39,28 @@ public class LooksAdsTests : GameTest
     }
 
     [Fact]
+    public void SkinWithAMaterialPerRendererGivesEachRendererItsOwn()
+    {
+        var body = new GameObject("Body");
+        body.SetActive(false); // wakes once its skins are set, as a loaded object does
+        body.AddComponent<MeshRenderer>();
+        new GameObject("Head") { transform = { parent = body.transform } }.AddComponent<MeshRenderer>();
+        var looks = body.AddComponent<CustomizeMaterialAbility>();
+        Material Mat(string name) => new Material(Shader.Find("Standard")) { name = name };
+        looks.skinsWithRoot = new[]
+        {
+            new CustomizeMaterialAbility.SkinWithRoot { materials = new[] { Mat("Plain") } },
+            new CustomizeMaterialAbility.SkinWithRoot { materials = new[] { Mat("Fur"), Mat("Mask") } },
+        };
+        body.SetActive(true);
+
+        looks.Set(1);
+        Assert.Equal(new[] { "Fur", "Mask" }, looks.renderers.Select(r => r.sharedMaterial.name));
+        looks.Set(0);
+        Assert.Equal(new[] { "Plain", "Plain" }, looks.renderers.Select(r => r.sharedMaterial.name));
+    }
+
+    [Fact]
     public void NewChickWearsASkinAndKeepsItsPattern()
     {
         Load(2);
@@ -167,6 +189,14 @@ public class LooksAdsTests : GameTest
         EasyAmazonAdsManager.RefreshBanner();
         EasyAmazonAdsManager.HideBanner();
         Assert.Equal((1, 1), (Calls("hideBanner"), Calls("showBanner")));
+
+        // Hidden before it loaded: the banner is hidden when it loads and not refreshed.
+        EasyAmazonAdsManager.ShowBanner();
+        EasyAmazonAdsManager.HideBanner();
+        bridge.SendMessage("OnBannerLoaded", Props);
+        Assert.False(EasyAmazonAdsManager.isBannerShowing);
+        EngineHost.Step(EasyAmazonAdsManager.bannerTimeout + 1);
+        Assert.Equal((2, 2), (Calls("hideBanner"), Calls("showBanner")));
     }
 
     [Fact]
@@ -200,6 +230,14 @@ public class LooksAdsTests : GameTest
         Go(2);
         GameController.Instance._Pause(0);
         Assert.Single(log, l => l.Contains("analytics: impression"));
+
+        // The QA clear loads scene 0 with a copy of the bridge: the copy goes, the kept one stays.
+        var kept = EasyAmazonAdsManager.Instance;
+        NetworkController.OnClearPrefs();
+        EngineHost.Step(0.1f);
+        Assert.Same(kept, Assert.Single(Object.FindObjectsOfType<EasyAmazonAdsManager>()));
+        Assert.Same(kept, EasyAmazonAdsManager.Instance);
+        Assert.Equal(0, Calls("cleanup"));
     }
 
     // ---- Tamoco (job 24) ----

@@ -25,6 +25,18 @@ public class SmallTypesTests : GameTest
     }
 
     [Fact]
+    public void DamageFlashFadesOverFourTenthsOfASecondAtAnyFrameRate()
+    {
+        PlayerPrefs.SetInt("tutor", 1); // time runs
+        Load(2);
+        var flash = GameObject.Find("DamageFlash").GetComponent<UnityEngine.UI.Image>();
+        UIController.Instance.Damage(Time.time);
+        float full = flash.color.a;
+        EngineHost.Step(0.4f);
+        Assert.InRange(flash.color.a, 0f, 0.25f * full);
+    }
+
+    [Fact]
     public void CharacterShopRedrawsOnBuyOnlyWhileEnabled()
     {
         Load(0);
@@ -80,5 +92,11 @@ public class SmallTypesTests : GameTest
         Touch(1, 900, 100, TouchPhase.Began);
         Assert.False(high.hasTouches);
         Assert.False(low.hasTouches);
+
+        // The mouse is flipped by the screen's height at the time, here after a turn to landscape.
+        EngineHost.SetScreen(1920, 1080);
+        EngineHost.SetMouse(new Vector3(100, 1000, 0), false, true, false);
+        EngineHost.Frame(Dt);
+        Assert.Equal(Control.MouseState.Stay, high.mouseState);
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Logic.Inventory.Items;
 using UnityEngine;
 using Xunit;
@@ -34,10 +35,16 @@ public class WorldTests : GameTest
     [Fact]
     public void EnteringBlockSpawnsMissingNeighboursBlocksFillTrafficAndGoWhenFar()
     {
+        Random.InitState(1); // some new cars crash into each other
         Play();
         Assert.Equal(Square(1), Cells());
         EngineHost.Step(3.2f);
-        Assert.All(Object.FindObjectsOfType<GenerationBlock>(), b => Assert.Equal(Gc.levelStats.maxCars, b.spawnedCars));
+        // Cars that crash right after spawning are taken off their block's count, which refills.
+        Assert.All(Object.FindObjectsOfType<GenerationBlock>(), b =>
+        {
+            Assert.InRange(b.spawnedCars, 1, Gc.levelStats.maxCars);
+            Assert.Equal(Object.FindObjectsOfType<aiPasiveCar>().Count(c => c.generator == b), b.spawnedCars);
+        });
 
         MovePlayer(new Vector3(130, 0, 0));
         EngineHost.Frame(1f / 30f);
@@ -78,8 +85,15 @@ public class WorldTests : GameTest
         Assert.False(first[0] || first[1]);
 
         Transform coinPos = houses[0].coinPos;
-        EngineHost.Step(6.5f, 10);
+        Quaternion upright = houses[0].transform.rotation;
+        double shake = 0;
+        for (int i = 0; i < 65; i++)
+        {
+            EngineHost.Frame(0.1f);
+            shake = System.Math.Max(shake, Turn(upright, houses[0].transform.rotation));
+        }
         Assert.True(houses[0] && houses[0].transform.position.y < -90);
+        Assert.True(shake < 1); // it shakes by a tenth of a degree
         EngineHost.Step(0.4f, 10);
         Assert.False(houses[0]);
         Assert.InRange(coinPos.position.y, 1f, 3f); // its coin was left on the ground
@@ -200,7 +214,7 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void PatrolSpawnerRefillsUpToThreeCarsThatKeepToWaypointLines()
+    public async Task PatrolSpawnerRefillsUpToThreeCarsThatKeepToWaypointLines()
     {
         Play();
         Object.Destroy(BotController.Instance.gameObject); // no bots to hunt the player meanwhile
@@ -233,6 +247,15 @@ public class WorldTests : GameTest
         Run(500);
         Assert.Equal(3, Object.FindObjectsOfType<CarMove>().Length);
         Assert.True(turns >= 3);
+
+        // Over 10 units from every waypoint, a car takes the nearest; one on no line with it stays.
+        var lone = new GameObject("WP4") { tag = "WP" };
+        lone.transform.position = new Vector3(20, 0, 45);
+        var stray = Object.Instantiate(Object.FindObjectOfType<SpawnCar>().car, new Vector3(35, 0, 45), Quaternion.identity).GetComponent<CarMove>();
+        var run = Task.Run(() => Run(600));
+        Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000))); // no endless search
+        await run;
+        Assert.Same(lone, stray.WpCur);
     }
 
     [Fact]
@@ -262,6 +285,29 @@ public class WorldTests : GameTest
         Assert.Equal(4, Turn(turned, coin.localRotation), 1); // 80 degrees a second
         EngineHost.Step(2.2f, 20);
         Assert.False(chopper); // flew past and over 200 units away
+    }
+
+    [Fact]
+    public void AttackCarHaltedByBothDiagonalsDrivesOnOnceTheWayIsClear()
+    {
+        Play();
+        var car = Object.Instantiate(Object.FindObjectOfType<GenerationBlock>().carBot[0], Lot, Quaternion.identity);
+        var blocks = new[] { new Vector3(0, 0, 4), new Vector3(3, 0, 3), new Vector3(-3, 0, 3) }.Select(at =>
+        {
+            var block = new GameObject("Obstacle").AddComponent<BoxCollider>();
+            block.size = Vector3.one * 2;
+            block.transform.position = Lot + at;
+            return block.gameObject;
+        }).ToArray();
+        EngineHost.Frame(1f / 30f);
+        Vector3 halted = car.transform.position;
+        EngineHost.Frame(1f / 30f);
+        Assert.Equal(halted, car.transform.position);
+
+        foreach (var block in blocks)
+            Object.Destroy(block);
+        EngineHost.Step(0.5f);
+        Assert.True((car.transform.position - halted).magnitude > 5);
     }
 
     static double Turn(Quaternion a, Quaternion b)

@@ -25,12 +25,12 @@ namespace Game.Balance.ItemsShop
         void Start()
         {
             Debug.Log("ItemShop Init");
-            // Counts window positions: 6 slots, 3 visible, step 1 → (6 - 3 + 1) / 1 = 4 pages,
-            // indexes 0..3.
-            pagesTotal = (slotCountTotal - slotCountOnScene + 1) / slideSlotCountToSlide;
+            // Counts window positions: 6 slots, 3 visible → 6 - 3 + 1 = 4 pages, indexes 0..3,
+            // whatever the step.
+            pagesTotal = slotCountTotal - slotCountOnScene + 1;
 
-            // First run stores the inspector value; later runs restore the saved index clamped to
-            // the page range.
+            // First run stores the inspector value; later runs restore the index saved by Show,
+            // clamped to the page range.
             if (!PlayerPrefs.HasKey("itemsShopPageIndex"))
             {
                 PlayerPrefs.SetInt("itemsShopPageIndex", pageIndex);
@@ -65,9 +65,10 @@ namespace Game.Balance.ItemsShop
             for (int i = 0; i < slotCountTotal; i++)
             {
                 // pageIndex is used as the first visible slot, e.g. page 2 with 3 visible shows
-                // slots 2, 3 and 4.
-                items[i].gameObject.SetActive((i >= pageIndex) && (i < pageIndex + slotCountOnScene));
+                // slots 2, 3 and 4; slots with no balance item stay hidden.
+                items[i].gameObject.SetActive((i < BalanceData.Instance.items.Count) && (i >= pageIndex) && (i < pageIndex + slotCountOnScene));
             }
+            PlayerPrefs.SetInt("itemsShopPageIndex", pageIndex);
 
             EventBus.TriggerEvent(GameEvents.UPDATE_GUI);
         }

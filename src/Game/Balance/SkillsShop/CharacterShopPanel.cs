@@ -8,8 +8,8 @@ using Game.Balance;
 namespace Game.Balance.SkillsShop
 {
     /// <summary>
-    /// One character per page: pagesTotal is both the page count and the number of character slots
-    /// read.
+    /// One character per page: pagesTotal is the number of character slots read, and the page count
+    /// once Start has cut it to the character balances.
     /// </summary>
     public class CharacterShopPanel : MonoBehaviour
     {
@@ -60,6 +60,9 @@ namespace Game.Balance.SkillsShop
                     characterSlots[i].gameObject.SetActive(false);
                 }
             }
+            // Pages go only as far as the character balances.
+            pagesTotal = Mathf.Min(pagesTotal, BalanceData.Instance.characters.Count);
+            pageIndex = Mathf.Clamp(pageIndex, 0, pagesTotal - 1);
 
             Show();
 
@@ -69,6 +72,7 @@ namespace Game.Balance.SkillsShop
         {
             buttonPrev.SetActive(pageIndex > 0);
             buttonNext.SetActive(pageIndex < pagesTotal - 1);
+            PlayerPrefs.SetInt(varPageIndex, pageIndex);
 
             for (int i = 0; i < pagesTotal; i++)
             {
@@ -84,7 +88,7 @@ namespace Game.Balance.SkillsShop
                     characterSlots[i].gameObject.SetActive(true);
 
                     // Skill panels follow the character's skill list in order, extra panels are
-                    // hidden; characters must have an entry for the shown page.
+                    // hidden.
                     for (int k = 0; k < skillSlots.Length; k++)
                     {
                         List<CharacterSkill> chSkill = (BalanceData.Instance.characters[i].skills);
