@@ -49,7 +49,7 @@ public class AiHelicopter : MonoBehaviour
 	{
 		gc.soundSouce.PlayOneShot(gc.soundClip[2], 0.5f);
 		attackTimer = attackReload;
-		GameObject r = Instantiate(rocket, transform.position, transform.rotation) as GameObject;
+		GameObject r = Instantiate(rocket, transform.position, transform.rotation);
 		// The rocket is aimed at the player's current position and gets no force here.
 		r.transform.LookAt(player.position);
 		Destroy(r, 2);

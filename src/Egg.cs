@@ -25,7 +25,7 @@ public class Egg : MonoBehaviour
 			// progress.
 			if (progress >= maxProgress)
 			{
-				GameObject chick = (GameObject)Instantiate(chickPrefab, transform.position, Quaternion.identity);
+				Instantiate(chickPrefab, transform.position, Quaternion.identity);
 				Destroy(gameObject);
 				this.enabled = false;
 			}

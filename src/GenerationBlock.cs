@@ -16,7 +16,7 @@ public class GenerationBlock : MonoBehaviour
         transform.eulerAngles = new Vector3(0f, 90 * Random.Range(0, 4), 0f);
         if (Random.value < 0.15f && carBot.Length > 0)
         {
-            GameObject car = Instantiate(carBot[Random.Range(0, carBot.Length)], carSpawnPos[Random.Range(0, carSpawnPos.Length)].position, Quaternion.identity);
+            Instantiate(carBot[Random.Range(0, carBot.Length)], carSpawnPos[Random.Range(0, carSpawnPos.Length)].position, Quaternion.identity);
         }
         StartCoroutine(SpawnCars());
         StartCoroutine(CheckDestroy());
@@ -86,7 +86,7 @@ public class GenerationBlock : MonoBehaviour
         Collider[] hitColliders = Physics.OverlapSphere(center, radius);
         if (hitColliders.Length == 0)
         {
-            GameObject block = Instantiate(Blocks[Random.Range(0, Blocks.Length)], center, Quaternion.identity);
+            Instantiate(Blocks[Random.Range(0, Blocks.Length)], center, Quaternion.identity);
         }
     }
 
@@ -99,7 +99,7 @@ public class GenerationBlock : MonoBehaviour
         }
         if (Random.Range(0, 100) < 15 && carBot.Length > 0)
         {
-            GameObject car = Instantiate(carBot[Random.Range(0, carBot.Length)], carSpawnPos[Random.Range(0, carSpawnPos.Length)].position, Quaternion.identity);
+            Instantiate(carBot[Random.Range(0, carBot.Length)], carSpawnPos[Random.Range(0, carSpawnPos.Length)].position, Quaternion.identity);
         }
     }
 

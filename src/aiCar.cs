@@ -26,7 +26,7 @@ public class aiCar : MonoBehaviour
 	{
 		gc.soundSouce.PlayOneShot(gc.soundClip[2], 0.5f);
 		attackTimer = attackReload;
-		GameObject r = Instantiate(rocket, transform.position, transform.rotation) as GameObject;
+		GameObject r = Instantiate(rocket, transform.position, transform.rotation);
 		// The impulse is 50 along local up and 150 along local forward, so the rocket flies in an
 		// arc.
 		r.GetComponent<Rigidbody>().AddForce(25 * (transform.up * 2 + transform.forward * 6), ForceMode.Impulse);

@@ -306,19 +306,18 @@ public class aiChaser : MonoBehaviour
 		}
 		if (nameBot.Equals("Man"))
 		{
-			GameObject sound = Instantiate(isMale ? screamMale : screamFemale, selfTransform.position, Quaternion.identity);
+			Instantiate(isMale ? screamMale : screamFemale, selfTransform.position, Quaternion.identity);
 		}
 		else
 		if (nameBot.Equals("Dog"))
 		{
-			GameObject sound = Instantiate(screamDog, selfTransform.position, Quaternion.identity);
+			Instantiate(screamDog, selfTransform.position, Quaternion.identity);
 		}
 		var rb = GetComponent<Rigidbody>();
 		if (rb)
 			rb.isKinematic = true;
 		// All colliders are disabled so the corpse raises no further triggers.
-		var cLD = GetComponents<Collider>();
-		foreach (var c in cLD)
+		foreach (var c in GetComponents<Collider>())
 		{
 			c.enabled = false;
 		}

@@ -57,7 +57,7 @@ public class build : MonoBehaviour
 		// Если объект должен спавнить монетку - создаем её с вероятностью 50%
 		if (haveCoin && UnityEngine.Random.Range(0, 100) < 50)
 		{
-			GameObject co = (GameObject)Instantiate(coinObj, coinPos.position, Quaternion.identity);
+			GameObject co = Instantiate(coinObj, coinPos.position, Quaternion.identity);
 			co.transform.parent = coinPos;
 		}
 
@@ -149,14 +149,14 @@ public class build : MonoBehaviour
 					GameController.Instance.levelStats.buildings++;
 
 					GetComponent<BoxCollider>().enabled = false;
-					GameObject bcrashed = (GameObject)Instantiate(buildCrashed, transform.position, transform.rotation);
-					GameObject part = (GameObject)Instantiate(crashPart, transform.position, transform.rotation);
+					Instantiate(buildCrashed, transform.position, transform.rotation);
+					GameObject part = Instantiate(crashPart, transform.position, transform.rotation);
 					Destroy(part, 3.0f);
 					break;
 				case ObjectType.Car:
 					GameController.Instance.levelStats.cars++;
 
-					GameObject pa = (GameObject)Instantiate(crashPart, transform.position, crashPart.transform.localRotation);
+					GameObject pa = Instantiate(crashPart, transform.position, crashPart.transform.localRotation);
 					Destroy(pa, 3.0f);
 					var aiPasive = GetComponent<aiPasiveCar>();
 					var aiActive = GetComponent<aiChaser>();
@@ -204,7 +204,7 @@ public class build : MonoBehaviour
 						GameController.Instance.chasersList.RemoveAt(0);
 					}
 
-					GameObject bot = (GameObject)Instantiate(GameController.Instance.chasers.RandomItem(), transform.position, Quaternion.identity);
+					GameObject bot = Instantiate(GameController.Instance.chasers.RandomItem(), transform.position, Quaternion.identity);
 					//Добавляем ссылки для будущего очищения сцены
 					GameController.Instance.chasersList.Add(bot);
 				}
@@ -213,7 +213,7 @@ public class build : MonoBehaviour
 			{
 				for (int i = 0; i < coinsToSpawn; i++)
 				{
-					GameObject bot = (GameObject)Instantiate(GameController.Instance.coinPrefab, transform.position + Vector3.up * 2, Quaternion.identity);
+					Instantiate(GameController.Instance.coinPrefab, transform.position + Vector3.up * 2, Quaternion.identity);
 				}
 			}
 			// Fires on every destruction regardless of type, adding a fixed 250 points.

@@ -91,7 +91,7 @@ namespace Game.Balance.SkillsShop
                     // hidden.
                     for (int k = 0; k < skillSlots.Length; k++)
                     {
-                        List<CharacterSkill> chSkill = (BalanceData.Instance.characters[i].skills);
+                        List<CharacterSkill> chSkill = BalanceData.Instance.characters[i].skills;
 
                         if (k < chSkill.Count)
                         {
