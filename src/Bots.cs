@@ -6,7 +6,7 @@ public struct Bots {
     /// <summary>
     /// The Inspector restricts rate to the range 0 to 1.
     /// </summary>
-    [UnityEngine.RangeAttribute(0f, 1f)]
+    [UnityEngine.Range(0f, 1f)]
     public float rate;
 
     public int neededBots;

@@ -1,24 +1,28 @@
-public class SkillUpgradePanel : UnityEngine.MonoBehaviour {
+using UnityEngine;
+using UnityEngine.UI;
+using Game.Balance;
 
-    public UnityEngine.Sprite activeLevel;
+public class SkillUpgradePanel : MonoBehaviour {
 
-    public UnityEngine.Sprite availableLevel;
+    public Sprite activeLevel;
 
-    public UnityEngine.Sprite disabledLevel;
+    public Sprite availableLevel;
 
-    public UnityEngine.UI.Image[] levelIndicators;
+    public Sprite disabledLevel;
+
+    public Image[] levelIndicators;
 
     public LocalizedText descriptionText;
 
     public LocalizedText costText;
 
-    public UnityEngine.GameObject buyButton;
+    public GameObject buyButton;
 
-    public UnityEngine.GameObject costObject;
+    public GameObject costObject;
 
-    private Game.Balance.CharacterSkill skill;
+    private CharacterSkill skill;
 
-    private Game.Balance.SkillBalance balance;
+    private SkillBalance balance;
 
     private string varCost;
 
@@ -26,19 +30,16 @@ public class SkillUpgradePanel : UnityEngine.MonoBehaviour {
 
     private bool upgradeable;
 
-    public SkillUpgradePanel() {
-    }
-
     private void Start() {
     }
 
     private void Update() {
     }
 
-    public void ShowSkill(Game.Balance.CharacterSkill characterSkill, int index, bool canUpgrade) {
+    public void ShowSkill(CharacterSkill characterSkill, int index, bool canUpgrade) {
         upgradeable = canUpgrade;
         skill = characterSkill;
-        balance = Game.Balance.BalanceData.Instance.skills[index];
+        balance = BalanceData.Instance.skills[index];
         // Each skill index gets its own variable name, e.g. index 3 gives "%SKILL_COST_3%", so
         // panels do not overwrite each other's cost.
         varCost = string.Concat("%SKILL_COST_", index, "%");
