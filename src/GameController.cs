@@ -299,14 +299,14 @@ public class GameController : MonoBehaviour
 
         // The run counts as complete only if every selected challenge passes; with none selected
         // it counts as complete.
-        bool lvlComplited = true;
+        bool levelCompleted = true;
         foreach (var challenge in selectedChallenges)
         {
             if (!challenge.IsCompleted(levelStats))
-                lvlComplited = false;
+                levelCompleted = false;
         }
 
-        if (lvlComplited)
+        if (levelCompleted)
         {
             foreach (var challenge in selectedChallenges)
             {
@@ -493,49 +493,49 @@ public class Challenge
         {
             return true;
         }
-        bool d = true;
+        bool passed = true;
         // Elapsed time is measured from the Time.time stored when challenges were loaded.
         if (neededTime > Time.time - stats.time)
         {
-            d = false;
+            passed = false;
         }
         if (neededDistance > stats.distance)
         {
-            d = false;
+            passed = false;
         }
         if (neededBuildings > stats.buildings)
         {
-            d = false;
+            passed = false;
         }
         if (neededChasers > stats.chasers)
         {
-            d = false;
+            passed = false;
         }
         if (neededDamageWithoutDying > stats.damageWithoutDying)
         {
-            d = false;
+            passed = false;
         }
         if (neededSpeedUps > stats.speedUps)
         {
-            d = false;
+            passed = false;
         }
         if (neededCars > stats.cars)
         {
-            d = false;
+            passed = false;
         }
         if (noDamage && !stats.noDamage)
         {
-            d = false;
+            passed = false;
         }
         if (noDestroy && !stats.noDestroy)
         {
-            d = false;
+            passed = false;
         }
         if (noKills && !stats.noKills)
         {
-            d = false;
+            passed = false;
         }
-        return d;
+        return passed;
 
     }
 }

@@ -17,7 +17,7 @@ public class build : MonoBehaviour
 
 	private float forceFactor;
 
-	Quaternion startScale;
+	Quaternion startRotation;
 
 	/// <summary>
 	/// Нужно ли спавнить монетку после разрушения объекта
@@ -67,7 +67,7 @@ public class build : MonoBehaviour
 
 		// Buildings sink until y falls to -100 and are destroyed there.
 		height = -100;
-		startScale = transform.rotation;
+		startRotation = transform.rotation;
 		rb = GetComponent<Rigidbody>();
 	}
 
@@ -106,7 +106,7 @@ public class build : MonoBehaviour
 				}
 
 				// The lerp target adds only 0.1 degrees to the yaw.
-				transform.rotation = Quaternion.Lerp(startScale, Quaternion.Euler(new Vector3(transform.eulerAngles.x, startScale.eulerAngles.y + .1f, transform.eulerAngles.z)), forceAmount);
+				transform.rotation = Quaternion.Lerp(startRotation, Quaternion.Euler(new Vector3(transform.eulerAngles.x, startRotation.eulerAngles.y + .1f, transform.eulerAngles.z)), forceAmount);
 			}
 			else
 			{

@@ -107,10 +107,10 @@ public class shopManager : MonoBehaviour {
         // Setting the delegates to null first keeps repeated Awake calls from adding the handlers
         // twice.
         HandheldController.OnAddMoney = null;
-        HandheldController.OnAddMoney += Test1;
+        HandheldController.OnAddMoney += AddMoney;
 
         HandheldController.OnClearPrefs = null;
-        HandheldController.OnClearPrefs += Test2;
+        HandheldController.OnClearPrefs += ClearPrefsAndLoadMenu;
     }
 
     //Init shop
@@ -520,13 +520,13 @@ public class shopManager : MonoBehaviour {
         }
     }
 
-    public void Test1(int money)
+    public void AddMoney(int money)
     {
         Money += money;
         UpdateShopGUI();
     }
 
-    public void Test2()
+    public void ClearPrefsAndLoadMenu()
     {
         // Deletes all saved progress, then reloads the first scene to rebuild from defaults.
         PlayerPrefs.DeleteAll();

@@ -33,9 +33,9 @@ public class terrorAbility : MonoBehaviour
 		selfTransform = transform;
 	}
 
-	public void SetAnimator(Animator __animator)
+	public void SetAnimator(Animator animator)
 	{
-		animator = __animator;
+		this.animator = animator;
 	}
 
 	public void SetAbility(bool isActive)
