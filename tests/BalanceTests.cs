@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 17-19: upgrades, the item and character shops with their skills, localized texts; all in
+/// Upgrades, the item and character shops with their skills, localized texts; all in
 /// the menu scene the example builds.
 /// </summary>
 public class BalanceTests : GameTest

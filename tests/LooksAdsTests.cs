@@ -24,7 +24,7 @@ public class LooksAdsTests : GameTest
 
     static string Skin(GameObject model) => model.GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial.name;
 
-    // ---- looks (job 14) ----
+    // ---- looks ----
 
     [Theory]
     [InlineData(2, "Terror")]
@@ -86,7 +86,7 @@ public class LooksAdsTests : GameTest
         Assert.Equal(12f, cam.orthographicSize, 1);
     }
 
-    // ---- swipe panel and scrollbar (job 20) ----
+    // ---- swipe panel and scrollbar ----
 
     [Fact]
     public void SwipePanelFollowsPointerHorizontallyWithinBorders()
@@ -123,7 +123,7 @@ public class LooksAdsTests : GameTest
         Assert.True(playerController.Instance.transform.position.x > 0.5f);
     }
 
-    // ---- Amazon ads bridge (job 22) ----
+    // ---- Amazon ads bridge ----
 
     /// <summary>The menu with the bridge's static state fresh, as at app start; the bridge's object.</summary>
     static GameObject Amazon(bool android = true)
@@ -240,7 +240,7 @@ public class LooksAdsTests : GameTest
         Assert.Equal(0, Calls("cleanup"));
     }
 
-    // ---- Tamoco (job 24) ----
+    // ---- Tamoco ----
 
     /// <summary>Tamoco not yet started and no listener left by objects of earlier tests.</summary>
     static void FreshTamoco()
